@@ -47,7 +47,7 @@ public class WZT_SampleRateResampler : ISampleProvider
     {
         byte[] byteBuffer = new byte[count * 4];
         int bytesRead = resampler.Read(byteBuffer, 0, byteBuffer.Length);
-        Buffer.BlockCopy(byteBuffer, 0, buffer, offset, bytesRead);
+        Buffer.BlockCopy(byteBuffer, 0, buffer, offset * 4, bytesRead);
         return bytesRead / 4;
     }
 }
