@@ -366,7 +366,8 @@ public partial class MainWindow : Window
     /// <summary>
     /// Lays out a right-to-left sheet with a merged title, a merged timestamp, a header on row 4
     /// and one bordered row per ticket from row 5 in list order, called or waiting. Cancelling the
-    /// dialog writes nothing. Example: three tickets fill rows 5 to 7.
+    /// dialog writes nothing; a file that cannot be written shows an error instead of the success
+    /// notice. Example: three tickets fill rows 5 to 7.
     /// </summary>
     private void SaveDailyReport()
     {
@@ -462,7 +463,15 @@ public partial class MainWindow : Window
         // ارتفاع ردیف‌ها
         worksheet.Rows().Height = 22;
 
-        workbook.SaveAs(saveFileDialog.FileName);
+        try
+        {
+            workbook.SaveAs(saveFileDialog.FileName);
+        }
+        catch (Exception ex) when (ex is IOException or UnauthorizedAccessException)
+        {
+            MessageBox.Show("ذخیره گزارش ممکن نشد:\n\n" + ex.Message, "سوکِت", MessageBoxButton.OK, MessageBoxImage.Error);
+            return;
+        }
 
         MessageBox.Show(
             "گزارش با موفقیت ذخیره شد.\n\n" +

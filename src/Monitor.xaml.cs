@@ -23,7 +23,7 @@ using System.Threading.Tasks;
 namespace SocketQ;
 
 /// تبدیل نرخ نمونه درست برای تمام فرمت‌های صوتی (مونو، PCM، IEEE Float)
-public class WZT_SampleRateResampler : ISampleProvider
+public class WZT_SampleRateResampler : ISampleProvider, IDisposable
 {
     private readonly WZT_MediaFoundationResampler resampler;
 
@@ -50,6 +50,8 @@ public class WZT_SampleRateResampler : ISampleProvider
         Buffer.BlockCopy(byteBuffer, 0, buffer, offset * 4, bytesRead);
         return bytesRead / 4;
     }
+
+    public void Dispose() => resampler.Dispose();
 }
 
 public class WZT_MediaFoundationResampler : MediaFoundationResampler
@@ -125,6 +127,7 @@ public partial class Monitor : Window
     private void PlayAudioSequence(List<string> soundFiles)
     {
         int deviceNumber = GetCorrectDeviceIndex();
+        var openedParts = new List<IDisposable>();
 
         try
         {
@@ -145,6 +148,7 @@ public partial class Monitor : Window
                 if (!File.Exists(file)) continue;
 
                 var fileReader = new AudioFileReader(file);
+                openedParts.Add(fileReader);
 
                 // تبدیل فرمت به استاندارد (مونو → استریو، نرخ ۴۴۱۰۰)
                 ISampleProvider finalProvider = fileReader;
@@ -153,7 +157,11 @@ public partial class Monitor : Window
                     finalProvider = new MonoToStereoSampleProvider(finalProvider);
 
                 if (finalProvider.WaveFormat.SampleRate != 44100)
-                    finalProvider = new WZT_SampleRateResampler(finalProvider, 44100);
+                {
+                    var resampler = new WZT_SampleRateResampler(finalProvider, 44100);
+                    openedParts.Add(resampler);
+                    finalProvider = resampler;
+                }
 
                 sequence.Add(finalProvider);
 
@@ -181,15 +189,14 @@ public partial class Monitor : Window
                 // Waits for PlaybackStopped for at most 20 seconds. Leaving the using scope then
                 // disposes waveOut, stopping any sound still playing.
                 waitHandle.WaitOne(TimeSpan.FromSeconds(20));
-
-                // پاکسازی
-                foreach (var item in sequence)
-                {
-                    if (item is AudioFileReader afr) afr.Dispose();
-                }
             }
         }
         catch { }
+        finally
+        {
+            // پاکسازی: هر فایل و مبدل نرخ نمونه، چه پخش تمام شود چه خطا رخ دهد
+            foreach (var part in openedParts) part.Dispose();
+        }
     }
 
     /// <summary>
