@@ -2,8 +2,8 @@
  * Hall display window that shows the called ticket and reads it aloud. SetNumber fills the text
  * blocks, and PlayNumberVoice gathers an intro clip plus one clip per digit from the alert folder.
  * PlayAudioSequence joins them with silences into one 44.1 kHz stereo float stream, played off the
- * UI thread on the device GetCorrectDeviceIndex picks. The two WZT classes let byte-based Media
- * Foundation resampling sit in the sample-provider chain.
+ * UI thread on the device GetCorrectDeviceIndex picks. WZT_SampleRateResampler lets byte-based
+ * Media Foundation resampling sit in the sample-provider chain.
  */
 using NAudio.CoreAudioApi;
 using NAudio.Wave;
@@ -25,7 +25,7 @@ namespace SocketQ;
 /// تبدیل نرخ نمونه درست برای تمام فرمت‌های صوتی (مونو، PCM، IEEE Float)
 public class WZT_SampleRateResampler : ISampleProvider, IDisposable
 {
-    private readonly WZT_MediaFoundationResampler resampler;
+    private readonly MediaFoundationResampler resampler;
 
     /// <summary>
     /// Output is float at the target rate with the source's channel count. Samples are turned back
@@ -34,7 +34,7 @@ public class WZT_SampleRateResampler : ISampleProvider, IDisposable
     public WZT_SampleRateResampler(ISampleProvider source, int targetSampleRate)
     {
         var floatFormat = WaveFormat.CreateIeeeFloatWaveFormat(targetSampleRate, source.WaveFormat.Channels);
-        resampler = new WZT_MediaFoundationResampler(source.ToWaveProvider(), floatFormat);
+        resampler = new MediaFoundationResampler(source.ToWaveProvider(), floatFormat);
     }
 
     public WaveFormat WaveFormat => resampler.WaveFormat;
@@ -52,14 +52,6 @@ public class WZT_SampleRateResampler : ISampleProvider, IDisposable
     }
 
     public void Dispose() => resampler.Dispose();
-}
-
-public class WZT_MediaFoundationResampler : MediaFoundationResampler
-{
-    public WZT_MediaFoundationResampler(IWaveProvider sourceProvider, WaveFormat outputFormat)
-        : base(sourceProvider, outputFormat)
-    {
-    }
 }
 
 public partial class Monitor : Window
