@@ -2,8 +2,8 @@
  * Hall display window that shows the called ticket and reads it aloud. SetNumber fills the text
  * blocks, and PlayNumberVoice gathers an intro clip plus one clip per digit from the alert folder.
  * PlayAudioSequence joins them with silences into one 44.1 kHz stereo float stream, played off the
- * UI thread on the device GetCorrectDeviceIndex picks. WZT_SampleRateResampler lets byte-based
- * Media Foundation resampling sit in the sample-provider chain.
+ * UI thread on the device GetCorrectDeviceIndex picks. SampleRateResampler lets byte-based Media
+ * Foundation resampling sit in the sample-provider chain.
  */
 using NAudio.CoreAudioApi;
 using NAudio.Wave;
@@ -23,7 +23,7 @@ using System.Threading.Tasks;
 namespace SocketQ;
 
 /// تبدیل نرخ نمونه درست برای تمام فرمت‌های صوتی (مونو، PCM، IEEE Float)
-public class WZT_SampleRateResampler : ISampleProvider, IDisposable
+public class SampleRateResampler : ISampleProvider, IDisposable
 {
     private readonly MediaFoundationResampler resampler;
 
@@ -31,7 +31,7 @@ public class WZT_SampleRateResampler : ISampleProvider, IDisposable
     /// Output is float at the target rate with the source's channel count. Samples are turned back
     /// into a wave stream because the resampler reads bytes.
     /// </summary>
-    public WZT_SampleRateResampler(ISampleProvider source, int targetSampleRate)
+    public SampleRateResampler(ISampleProvider source, int targetSampleRate)
     {
         var floatFormat = WaveFormat.CreateIeeeFloatWaveFormat(targetSampleRate, source.WaveFormat.Channels);
         resampler = new MediaFoundationResampler(source.ToWaveProvider(), floatFormat);
@@ -150,7 +150,7 @@ public partial class Monitor : Window
 
                 if (finalProvider.WaveFormat.SampleRate != 44100)
                 {
-                    var resampler = new WZT_SampleRateResampler(finalProvider, 44100);
+                    var resampler = new SampleRateResampler(finalProvider, 44100);
                     openedParts.Add(resampler);
                     finalProvider = resampler;
                 }
