@@ -148,9 +148,9 @@ public partial class Monitor : Window
                 if (finalProvider.WaveFormat.Channels == 1)
                     finalProvider = new MonoToStereoSampleProvider(finalProvider);
 
-                if (finalProvider.WaveFormat.SampleRate != 44100)
+                if (finalProvider.WaveFormat.SampleRate != standardFormat.SampleRate)
                 {
-                    var resampler = new SampleRateResampler(finalProvider, 44100);
+                    var resampler = new SampleRateResampler(finalProvider, standardFormat.SampleRate);
                     openedParts.Add(resampler);
                     finalProvider = resampler;
                 }
