@@ -311,7 +311,7 @@ public partial class MainWindow : Window
 
         // Clearing the field lets the next click build a fresh window, and the flag blocks calls
         // until then.
-        monitorWindow.Closed += (s, as_) =>
+        monitorWindow.Closed += (_, _) =>
         {
             monitorWindow = null;
             isMonitorReady = false;
