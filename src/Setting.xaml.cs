@@ -2,7 +2,6 @@
  * Settings window that lists every screen in both combo boxes, preselects the first for the
  * operator and the second for the display, and confirms on Save.
  */
-using System.Configuration;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -44,9 +43,6 @@ public partial class Setting : Window
 
     private void Save_Click(object sender, RoutedEventArgs e)
     {
-        int operatorMonitor = cmbOperatorMonitor.SelectedIndex;
-        int displayMonitor = cmbDisplayMonitor.SelectedIndex;
-
         MessageBox.Show(
             this,
             "تنظیمات نمایشگرها ثبت گردید",
